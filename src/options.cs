@@ -144,6 +144,11 @@ namespace dalnetix
      
 
 
+        private void options_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            mouse_offset = new Point(Location.X - Control.MousePosition.X, Location.Y - Control.MousePosition.Y);
+        }
+
         private void options_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
 
