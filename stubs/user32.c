@@ -17,7 +17,6 @@
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
-#include <unistd.h>
 
 #define WM_DRAWCLIPBOARD 0x308
 #define GMEM_ZEROINIT 0x40
@@ -133,25 +132,18 @@ int SendMessage(uintptr_t hwnd, int msg, intptr_t wparam, intptr_t lparam)
 uintptr_t GetForegroundWindow(void)
 {
 	Display *d = display();
-	unsigned long active = 0, pid = 0;
-	Window w, root, parent, *kids = NULL;
-	unsigned int n;
+	unsigned long active = 0;
+	Window w;
 	int revert;
 	if (!property(d, DefaultRootWindow(d), "_NET_ACTIVE_WINDOW", XA_WINDOW, &active)) {
 		/* No window manager: the window that has the focus. */
 		XGetInputFocus(d, &w, &revert);
-		active = w == None || w == PointerRoot ? 0 : client_of(d, w);
+		active = w == None || w == PointerRoot || w == DefaultRootWindow(d) ? 0 : client_of(d, w);
 	}
-	w = active;
-	/* This program's own forms are named by their inner window. */
-	if (w && property(d, w, "_NET_WM_PID", XA_CARDINAL, &pid) && pid == (unsigned long)getpid()
-		&& XQueryTree(d, w, &root, &parent, &kids, &n)) {
-		if (n > 0)
-			w = kids[0];
-		if (kids)
-			XFree(kids);
-	}
-	return w;
+	/* This program names its window by the inner one, the clipboard viewer. */
+	if (active && viewer && active == client_of(d, viewer))
+		return viewer;
+	return active;
 }
 
 int GetWindowText(uintptr_t hwnd, char *buf, int max)

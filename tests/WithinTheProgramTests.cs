@@ -1,0 +1,78 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using dalnetix;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>
+	/// Copies made inside the program: Mono passes HTML and files only within one process. Once
+	/// Mono has owned the clipboard with such a format it can't read later copies of other
+	/// programs, so this class runs last (see ByName).
+	/// </summary>
+	public class WithinTheProgramTests
+	{
+		static Control Rows(formMain f) { return ClipboardTests.Rows(f); }
+		static item Newest(formMain f) { return ClipboardTests.Newest(f); }
+		static Control Preview(formMain f) { return ClipboardTests.Preview(f); }
+
+		[Fact]
+		public void HtmlAndFilesCopiedInTheProgramAreKeptByKind()
+		{
+			formMain f = Ui.Start();
+			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			Directory.CreateDirectory(dir);
+			Func<object, string, Control> copy = (data, format) =>
+			{
+				int rows = Rows(f).Controls.Count;
+				Ui.Pump(100);
+				Clipboard.SetDataObject(new DataObject(format, data), false);
+				if (!Ui.Until(() => Rows(f).Controls.Count == rows + 1, 2000)) return null;
+				Ui.Pump(100);
+				return Preview(f);
+			};
+			Func<string, string[]> file = name => new[] { Path.Combine(dir, name) };
+
+			Control html = copy("Version:0.9\nStartHTML:00000097\n<b>bold</b>", DataFormats.Html);
+			Assert.Equal("<b>bold</b>", Ui.Get<TextBox>(html, "axWebBrowser1").Text.Trim());
+
+			File.WriteAllText(file("a.TXT")[0], "file text");
+			Control txt = copy(file("a.TXT"), DataFormats.FileDrop);
+			Assert.Equal("file text", Ui.Get<Label>(txt, "tb").Text);
+
+			new Bitmap(3, 2).Save(file("b.png")[0]);
+			Assert.IsType<prev_img>(copy(file("b.png"), DataFormats.FileDrop));
+			Assert.Equal(new Size(3, 2), ((Bitmap)Ui.Get<IDataObject>(Newest(f), "data").GetData(DataFormats.Bitmap)).Size);
+
+			File.WriteAllText(file("c.html")[0], "<i>page</i>");
+			Control page = copy(file("c.html"), DataFormats.FileDrop);
+			Assert.Equal("<i>page</i>", Ui.Get<TextBox>(page, "axWebBrowser1").Text.Trim());
+
+			File.WriteAllText(file("d.xyz")[0], "?");
+			Assert.Null(copy(file("d.xyz"), DataFormats.FileDrop));
+			f.Close();
+		}
+
+		[Fact]
+		public void HtmlRowPastesAsHtmlFormatForOtherPrograms()
+		{
+			formMain f = Ui.Start();
+			Form other = ClipboardTests.Other("editor");
+			Assert.True(Ui.Until(() => Ui.Get<Label>(f, "tbMain").Text == "editor"));
+			Ui.Pump(100);
+			Clipboard.SetDataObject(new DataObject(DataFormats.Html, "<p>para</p>"), false);
+			Assert.True(Ui.Until(() => Rows(f).Controls.Count > 0 && Ui.Get<string>(Newest(f), "type") == "html"));
+
+			// Mono's own text box fails on an HTML paste; the window alone takes the Ctrl+V here.
+			other.Controls.Clear();
+			Ui.Activate(f.Handle);
+			Ui.Call(Newest(f), "OnDoubleClick", EventArgs.Empty);
+			Ui.Pump(300);
+			Assert.Equal("<p>para</p>", Ui.Paste("HTML Format").TrimEnd('\0'));
+			other.Close();
+			f.Close();
+		}
+	}
+}
