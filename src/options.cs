@@ -215,6 +215,7 @@ namespace dalnetix
                 sh.AddArc(w - r, 0, r, r, 270, 90);
                 sh.AddArc(w - r, h - r, r, r, 0, 90);
                 sh.AddArc(0, h - r, r, r, 90, 90);
+                sh.CloseFigure();
                 this.Region = new System.Drawing.Region(sh);
             }
             catch { }
