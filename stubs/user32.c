@@ -25,6 +25,31 @@ static Display *ui;
 static Window viewer;
 static int watching;
 
+/* On Windows a message to a window that is gone is dropped. X reports such an error to the
+ * process's one handler, Mono's, which would then adopt the thread of this library that made the
+ * request and wait for it at exit; the errors of those threads are dropped here instead. */
+static __thread int own_thread;
+static XErrorHandler mono_errors;
+static pthread_once_t errors_once = PTHREAD_ONCE_INIT;
+
+static int errors(Display *d, XErrorEvent *e)
+{
+	return own_thread ? 0 : mono_errors(d, e);
+}
+
+static void take_errors(void)
+{
+	mono_errors = XSetErrorHandler(errors);
+}
+
+/* A connection for a thread of this library. */
+static Display *own_display(void)
+{
+	own_thread = 1;
+	pthread_once(&errors_once, take_errors);
+	return XOpenDisplay(NULL);
+}
+
 static Display *display(void)
 {
 	if (!ui)
@@ -87,7 +112,7 @@ static Window client_of(Display *d, Window w)
 
 static void *watch(void *unused)
 {
-	Display *d = XOpenDisplay(NULL);
+	Display *d = own_display();
 	int event_base, error_base;
 	XEvent ev;
 	if (!d || !XFixesQueryExtension(d, &event_base, &error_base))
@@ -277,11 +302,11 @@ void *GlobalFree(void *mem)
 }
 
 /* The clipboard: what SetClipboardData gave between OpenClipboard and CloseClipboard is served
- * on the X CLIPBOARD by a thread of its own, until another program takes the selection. */
+ * on the X CLIPBOARD by a thread of its own, until another program takes the selection. As on
+ * Windows, the clipboard then owns the memory it was given and frees it itself. */
 typedef struct {
 	Atom format;
-	size_t size;
-	unsigned char *data;
+	block *mem;
 	pthread_mutex_t lock;
 	pthread_cond_t owned;
 	int ready;
@@ -302,7 +327,7 @@ int OpenClipboard(uintptr_t owner)
 int EmptyClipboard(void)
 {
 	if (pending) {
-		free(pending->data);
+		free(pending->mem);
 		free(pending);
 		pending = NULL;
 	}
@@ -311,20 +336,17 @@ int EmptyClipboard(void)
 
 void *SetClipboardData(unsigned int format, void *mem)
 {
-	block *b = mem;
 	EmptyClipboard();
 	pending = calloc(1, sizeof(clip));
 	pending->format = format;
-	pending->size = b->size;
-	pending->data = malloc(b->size);
-	memcpy(pending->data, b + 1, b->size);
+	pending->mem = mem;
 	return mem;
 }
 
 static void *serve(void *arg)
 {
 	clip *c = arg;
-	Display *d = XOpenDisplay(NULL);
+	Display *d = own_display();
 	Atom clipboard, targets;
 	Window w = 0;
 	XEvent ev, reply;
@@ -358,7 +380,7 @@ static void *serve(void *arg)
 			Atom list[2] = { targets, c->format };
 			XChangeProperty(d, r->requestor, prop, XA_ATOM, 32, PropModeReplace, (unsigned char *)list, 2);
 		} else if (r->target == c->format) {
-			XChangeProperty(d, r->requestor, prop, c->format, 8, PropModeReplace, c->data, c->size);
+			XChangeProperty(d, r->requestor, prop, c->format, 8, PropModeReplace, (unsigned char *)(c->mem + 1), c->mem->size);
 		} else {
 			reply.xselection.property = None;
 		}
@@ -367,7 +389,7 @@ static void *serve(void *arg)
 	}
 	if (d)
 		XCloseDisplay(d);
-	free(c->data);
+	free(c->mem);
 	free(c);
 	return NULL;
 }
