@@ -132,7 +132,8 @@ namespace dalnetix
                     {
                         dataformat = DataFormats.Bitmap;
                         // The true argument asks GDI+ to apply colour management while loading.
-                        data = new DataObject(DataFormats.Bitmap, new Bitmap(files.GetValue(0).ToString(), true));
+                        bmp = new Bitmap(files.GetValue(0).ToString(), true);
+                        data = new DataObject(DataFormats.Bitmap, bmp);
                     }
                     else if (formMain.htmls.Contains(ext))
                     {
@@ -162,27 +163,32 @@ namespace dalnetix
                                    while (count > 0)
                                    {
                                        response = new string(cBuf, 0, count);
-                                       response = response.Replace("img src=\"", "img src =\"file:///" + System.IO.Path.GetDirectoryName(files.GetValue(0).ToString()) + "\\");
                                        htmldoc += response;
                                        count = streamReader.Read(cBuf, 0, 256);
                                    }
+                                   htmldoc = htmldoc.Replace("img src=\"", "img src =\"file:///" + System.IO.Path.GetDirectoryName(files.GetValue(0).ToString()) + "\\");
 
                                    fw.Close();
                                    streamReader.Close();
                                     string senderName = "\n";
+                                        // The offsets count UTF-8 bytes; each is padded to nine digits, so the
+                                        // header is 96 bytes long.
+                                        int startHtml = 96, startFragment = startHtml + "<!--StartFragment-->".Length;
+                                        int endFragment = startFragment + System.Text.Encoding.UTF8.GetByteCount(htmldoc);
                                         tmpClipboardData += "Version:1.0" + senderName;
-                                        // d9 pads to nine digits, so this writes "000000000".
-                                        tmpClipboardData += "StartHTML:" + 000.ToString("d9") + senderName;
-                                        tmpClipboardData += "EndHTML:" + "900000000" + senderName;
-                                        tmpClipboardData += htmldoc;
+                                        tmpClipboardData += "StartHTML:" + startHtml.ToString("d9") + senderName;
+                                        tmpClipboardData += "EndHTML:" + (endFragment + "<!--EndFragment-->".Length).ToString("d9") + senderName;
+                                        tmpClipboardData += "StartFragment:" + startFragment.ToString("d9") + senderName;
+                                        tmpClipboardData += "EndFragment:" + endFragment.ToString("d9") + senderName;
+                                        tmpClipboardData += "<!--StartFragment-->" + htmldoc + "<!--EndFragment-->";
                         }
                         catch (Exception o)
                         {
+                            // A file that can't be read rejects the item.
                             System.Console.WriteLine(o);
+                            return false;
                         }
                        
-                        // If the read above failed, tmpClipboardData is still empty here and the
-                        // item is accepted with an empty HTML string.
                         IDataObject ido = new DataObject(DataFormats.Html, tmpClipboardData);
                         data = new DataObject(DataFormats.Html, ido.GetData(DataFormats.Html, true).ToString());
                     }
@@ -335,11 +341,11 @@ namespace dalnetix
             {
                 font.Dispose();
                 fontB.Dispose();
+                brush.Dispose();
                 g.Dispose();
                 tmpImage.Dispose();
                 this.BackgroundImage.Dispose();
                
-                brush.Dispose();
             }
             catch { System.Console.WriteLine("error dispose misc"); }
             try

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using dalnetix;
 using Xunit;
@@ -44,11 +46,22 @@ namespace tests
 
 			new Bitmap(3, 2).Save(file("b.png")[0]);
 			Assert.IsType<prev_img>(copy(file("b.png"), DataFormats.FileDrop));
-			Assert.Equal(new Size(3, 2), ((Bitmap)Ui.Get<IDataObject>(Newest(f), "data").GetData(DataFormats.Bitmap)).Size);
+			Bitmap picture = (Bitmap)Ui.Get<IDataObject>(Newest(f), "data").GetData(DataFormats.Bitmap);
+			Assert.Equal(new Size(3, 2), picture.Size);
+			// Clearing the history releases the picture loaded from the file.
+			Ui.Menu(f, "clear all");
+			Assert.Throws<ArgumentException>(() => picture.Width);
 
-			File.WriteAllText(file("c.html")[0], "<i>page</i>");
+			// The header's byte offsets frame the file's text for programs that read them.
+			File.WriteAllText(file("c.html")[0], "<i>pagé</i>");
 			Control page = copy(file("c.html"), DataFormats.FileDrop);
-			Assert.Equal("<i>page</i>", Ui.Get<TextBox>(page, "axWebBrowser1").Text.Trim());
+			Assert.Equal("<!--StartFragment--><i>pagé</i><!--EndFragment-->", Ui.Get<TextBox>(page, "axWebBrowser1").Text.Trim());
+			string cfHtml = Ui.Get<IDataObject>(Newest(f), "data").GetData(DataFormats.Html).ToString();
+			byte[] bytes = Encoding.UTF8.GetBytes(cfHtml);
+			Func<string, int> at = name => int.Parse(Regex.Match(cfHtml, name + ":(\\d+)").Groups[1].Value);
+			Assert.Equal("<i>pagé</i>", Encoding.UTF8.GetString(bytes, at("StartFragment"), at("EndFragment") - at("StartFragment")));
+			Assert.StartsWith("<!--StartFragment-->", cfHtml.Substring(at("StartHTML")));
+			Assert.Equal(bytes.Length, at("EndHTML"));
 
 			File.WriteAllText(file("d.xyz")[0], "?");
 			Assert.Null(copy(file("d.xyz"), DataFormats.FileDrop));
@@ -66,7 +79,7 @@ namespace tests
 			Assert.True(Ui.Until(() => Rows(f).Controls.Count > 0 && Ui.Get<string>(Newest(f), "type") == "html"));
 
 			// Mono's own text box fails on an HTML paste; the window alone takes the Ctrl+V here.
-			other.Controls.Clear();
+			other.Controls[0].Dispose();
 			Ui.Activate(f.Handle);
 			Ui.Call(Newest(f), "OnDoubleClick", EventArgs.Empty);
 			Ui.Pump(300);
