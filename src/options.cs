@@ -44,6 +44,8 @@ namespace dalnetix
 				{
 					components.Dispose();
 				}
+				imgClose.Dispose();
+				imgClose_over.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -208,7 +210,6 @@ namespace dalnetix
             try
             {
                 System.Drawing.Drawing2D.GraphicsPath sh = new System.Drawing.Drawing2D.GraphicsPath();
-                r = 24;
                 // Four quarter arcs of diameter r, one per corner. GraphicsPath joins consecutive
                 // arcs with straight lines, which form the edges.
                 sh.AddArc(0, 0, r, r, 180, 90);

@@ -126,7 +126,7 @@ namespace dalnetix
 
             try
             {
-                brushBOut.Dispose();
+                brushOut.Dispose();
             }
             catch { }
 
@@ -150,6 +150,14 @@ namespace dalnetix
             try
             {
                 brushOut1.Dispose();
+            }
+            catch { }
+
+            try
+            {
+                imgBkg.Dispose();
+                imgOverlay.Dispose();
+                img.Dispose();
             }
             catch { }
 

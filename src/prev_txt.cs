@@ -100,6 +100,9 @@ namespace dalnetix
 			try { brushBOut.Dispose(); } catch {}
 			try { brush1.Dispose(); } catch {}
 			try { brushOut1.Dispose(); } catch {}
+			try { imgBkg.Dispose(); } catch {}
+			try { imgOverlay.Dispose(); } catch {}
+			try { img.Dispose(); } catch {}
             
 			try { tb.Dispose(); } catch {}
 
