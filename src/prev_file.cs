@@ -56,6 +56,9 @@ namespace dalnetix
             dataFormat = _dataFormat;
             dataFrom = _dataFrom;
 
+            // A repeated update first releases the previous drawing; it is shown until the new one is set.
+            if(g != null) g.Dispose();
+            Image imgOld = img;
             // Draws onto a clone, so imgBkg stays unchanged and can be reused on the next call.
             img = (Image)imgBkg.Clone();
             // Kept in a field so that Dispose can release it.
@@ -76,6 +79,7 @@ namespace dalnetix
 
 
             this.BackgroundImage = (Image)img;
+            if(imgOld != null) imgOld.Dispose();
             this.tb.Text = this.data.GetData(DataFormats.Text, false).ToString();
            
         }

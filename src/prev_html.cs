@@ -59,6 +59,9 @@ namespace dalnetix
 			dataFormat = _dataFormat;
 			dataFrom = _dataFrom;
 
+			// A repeated update first releases the previous drawing; it is shown until the new one is set.
+			if(g != null) g.Dispose();
+			Image imgOld = img;
 			// The clone is only a canvas of the right pixel format; the next draw stretches the
 			// background over it to the control's Width and Height.
 			img = (Image)imgBkg.Clone();
@@ -78,6 +81,7 @@ namespace dalnetix
 			drawStringOut(g, dataFrom, font, brush, brushOut, 125,0.5f);
 
 			BackgroundImage = img;
+			if(imgOld != null) imgOld.Dispose();
   			// Delete failures are swallowed because CreateText below truncates the file anyway; a
   			// missing tmp folder still makes CreateText throw.
   			try {

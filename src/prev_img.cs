@@ -51,6 +51,9 @@ namespace dalnetix
 			dataFormat = _dataFormat;
 			dataFrom = _dataFrom;
 
+			// A repeated update first releases the previous drawing; it is shown until the new one is set.
+			if(g != null) g.Dispose();
+			Image imgOld = img;
 			img = (Image)formMain.imgPrevBkg.Clone();
 			g = Graphics.FromImage(img);
 
@@ -82,6 +85,7 @@ namespace dalnetix
 			drawStringOut(g, "vertical: " + bmpPrev.VerticalResolution + " dpi", font1, brushB, brushBOut, 5,75);
 			
 			BackgroundImage = img;
+			if(imgOld != null) imgOld.Dispose();
 			// Safe to dispose here because only its drawn pixels on img are still needed; Dispose
 			// later calls it again inside a try.
 			bmpPrev.Dispose();

@@ -49,6 +49,9 @@ namespace dalnetix
 			dataFormat = _dataFormat;
 			dataFrom = _dataFrom;
 
+			// A repeated update first releases the previous drawing; it is shown until the new one is set.
+			if(g != null) g.Dispose();
+			Image imgOld = img;
 			// The clone is only a canvas of the right pixel format; the next draw stretches the
 			// background over it to the control's size.
 			img = (Image)imgBkg.Clone();
@@ -68,6 +71,7 @@ namespace dalnetix
 			drawStringOut(g, dataFrom, font, brush, brushOut, 125,0.5f);
 
 			BackgroundImage = img;
+			if(imgOld != null) imgOld.Dispose();
 			// A Label is used, so the text is read only, and text beyond its 270 by 212 area is
 			// clipped with no scrolling.
 			tb.Text = data.GetData("Text", false).ToString();
