@@ -154,9 +154,9 @@ namespace dalnetix
                             System.Net.FileWebResponse fw = (System.Net.FileWebResponse)request.GetResponse();
                             
                             System.IO.Stream resStr = fw.GetResponseStream();
-                            System.Text.Encoding iso_8859_1 =
+                            System.Text.Encoding utf8 =
                                     System.Text.Encoding.GetEncoding("utf-8");
-                            System.IO.StreamReader streamReader = new System.IO.StreamReader(resStr, iso_8859_1);
+                            System.IO.StreamReader streamReader = new System.IO.StreamReader(resStr, utf8);
                             
                                    char[] cBuf = new char[256];
                                    Int32 count = streamReader.Read(cBuf, 0, 256);
@@ -170,16 +170,16 @@ namespace dalnetix
 
                                    fw.Close();
                                    streamReader.Close();
-                                    string senderName = "\n";
+                                    string newLine = "\n";
                                         // The offsets count UTF-8 bytes; each is padded to nine digits, so the
                                         // header is 96 bytes long.
                                         int startHtml = 96, startFragment = startHtml + "<!--StartFragment-->".Length;
                                         int endFragment = startFragment + System.Text.Encoding.UTF8.GetByteCount(htmldoc);
-                                        tmpClipboardData += "Version:1.0" + senderName;
-                                        tmpClipboardData += "StartHTML:" + startHtml.ToString("d9") + senderName;
-                                        tmpClipboardData += "EndHTML:" + (endFragment + "<!--EndFragment-->".Length).ToString("d9") + senderName;
-                                        tmpClipboardData += "StartFragment:" + startFragment.ToString("d9") + senderName;
-                                        tmpClipboardData += "EndFragment:" + endFragment.ToString("d9") + senderName;
+                                        tmpClipboardData += "Version:1.0" + newLine;
+                                        tmpClipboardData += "StartHTML:" + startHtml.ToString("d9") + newLine;
+                                        tmpClipboardData += "EndHTML:" + (endFragment + "<!--EndFragment-->".Length).ToString("d9") + newLine;
+                                        tmpClipboardData += "StartFragment:" + startFragment.ToString("d9") + newLine;
+                                        tmpClipboardData += "EndFragment:" + endFragment.ToString("d9") + newLine;
                                         tmpClipboardData += "<!--StartFragment-->" + htmldoc + "<!--EndFragment-->";
                         }
                         catch (Exception o)

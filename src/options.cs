@@ -14,11 +14,10 @@ namespace dalnetix
 		private System.ComponentModel.IContainer components;
         private System.Drawing.Point mouse_offset;
         /// <summary>
-        /// imgClose loads the _over bitmap and is shown on MouseEnter. imgClose_over loads the
-        /// plain bitmap and is shown on MouseLeave.
+        /// imgClose_over is shown on MouseEnter and imgClose on MouseLeave.
         /// </summary>
-        private System.Drawing.Image imgClose = System.Drawing.Image.FromFile((formMain.imgPath + "options_but_x_over.BMP"));
-        private System.Drawing.Image imgClose_over = System.Drawing.Image.FromFile((formMain.imgPath + "options_but_x.BMP"));
+        private System.Drawing.Image imgClose_over = System.Drawing.Image.FromFile((formMain.imgPath + "options_but_x_over.BMP"));
+        private System.Drawing.Image imgClose = System.Drawing.Image.FromFile((formMain.imgPath + "options_but_x.BMP"));
 
         /// <summary>
         /// The target opacity that timer1 steps Opacity toward: 1.0 while active and 0.6 while
@@ -76,7 +75,7 @@ namespace dalnetix
             this.pbClose.Size = new System.Drawing.Size(21, 14);
             this.pbClose.TabIndex = 11;
             this.pbClose.TabStop = false;
-            this.pbClose.Click += new System.EventHandler(this.pictureBox1_Click);
+            this.pbClose.Click += new System.EventHandler(this.pbClose_Click);
             this.pbClose.MouseEnter += new System.EventHandler(this.pbClose_MouseEnter);
             this.pbClose.MouseLeave += new System.EventHandler(this.pbClose_MouseLeave);
             // 
@@ -126,7 +125,7 @@ namespace dalnetix
 
          }
 
-        private void pictureBox1_Click(object sender, System.EventArgs e)
+        private void pbClose_Click(object sender, System.EventArgs e)
         {
             // The form is hidden rather than closed, so the same instance can be shown again.
             this.Hide();
@@ -224,12 +223,12 @@ namespace dalnetix
 
         private void pbClose_MouseEnter(object sender, EventArgs e)
         {
-            this.pbClose.BackgroundImage = imgClose;
+            this.pbClose.BackgroundImage = imgClose_over;
         }
 
         private void pbClose_MouseLeave(object sender, EventArgs e)
         {
-            this.pbClose.BackgroundImage = imgClose_over;
+            this.pbClose.BackgroundImage = imgClose;
         }
     }
 }

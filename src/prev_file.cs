@@ -217,13 +217,13 @@ namespace dalnetix
             this.ForeColor = System.Drawing.Color.White;
             this.Name = "prev_txt";
             this.Size = new System.Drawing.Size(280, 230);
-            this.Load += new System.EventHandler(this.prev_img_Load);
+            this.Load += new System.EventHandler(this.prev_file_Load);
             this.ResumeLayout(false);
 
         }
 		#endregion
 
-        private void prev_img_Load(object sender, EventArgs e)
+        private void prev_file_Load(object sender, EventArgs e)
         {
 
         }

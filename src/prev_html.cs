@@ -202,14 +202,14 @@ namespace dalnetix
             this.ForeColor = System.Drawing.Color.White;
             this.Name = "prev_html";
             this.Size = new System.Drawing.Size(280, 230);
-            this.Load += new System.EventHandler(this.prev_img_Load);
+            this.Load += new System.EventHandler(this.prev_html_Load);
             ((System.ComponentModel.ISupportInitialize)(this.axWebBrowser1)).EndInit();
             this.ResumeLayout(false);
 
 		}
 		#endregion
 
-		private void prev_img_Load(object sender, System.EventArgs e)
+		private void prev_html_Load(object sender, System.EventArgs e)
 		{
 
 		}

@@ -160,13 +160,13 @@ namespace dalnetix
             this.ForeColor = System.Drawing.Color.White;
             this.Name = "prev_txt";
             this.Size = new System.Drawing.Size(280, 230);
-            this.Load += new System.EventHandler(this.prev_img_Load);
+            this.Load += new System.EventHandler(this.prev_txt_Load);
             this.ResumeLayout(false);
 
 		}
 		#endregion
 
-		private void prev_img_Load(object sender, System.EventArgs e)
+		private void prev_txt_Load(object sender, System.EventArgs e)
 		{
 
 		}
