@@ -98,7 +98,7 @@ namespace dalnetix
                     System.Console.WriteLine(dataformat);
                     // The pixels are copied into the item's own Bitmap, which is held in bmp and
                     // released in Dispose.
-                    bmp = new Bitmap((Image)(Bitmap)data.GetData(DataFormats.Bitmap));
+                    bmp = new Bitmap((Bitmap)data.GetData(DataFormats.Bitmap));
                     data = new DataObject(DataFormats.Bitmap, bmp);
                 }
 
@@ -329,7 +329,7 @@ namespace dalnetix
                 g.DrawImageUnscaled(formMain.iconSnd, 5, 0);
             }
 
-            this.BackgroundImage = (Image)tmpImage;
+            this.BackgroundImage = tmpImage;
         }
 		
 		protected override void Dispose( bool disposing )

@@ -78,7 +78,7 @@ namespace dalnetix
             drawStringOut(g, dataFrom , font, brush, brushOut, 125.0f,0.5f);
 
 
-            this.BackgroundImage = (Image)img;
+            this.BackgroundImage = img;
             if(imgOld != null) imgOld.Dispose();
             this.tb.Text = this.data.GetData(DataFormats.Text, false).ToString();
            
